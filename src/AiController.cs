@@ -134,14 +134,14 @@ public class AiController : MonoBehaviour
                     break;
                 }
 
-                // Out of range, a held axe swings and a held shuriken is thrown from where the
+                // Out of range, a held hammer swings and a held shuriken is thrown from where the
                 // avatar stands; otherwise it moves by Wander.
                 if (targetCloseLevel == CloseLevel.OutRange)
                 {         
 
                     if (avatar.isHoldingWeapon)
                     {
-                        if (avatar.useWeapon == WeaponType.Axe)
+                        if (avatar.useWeapon == WeaponType.Hammer)
                         {
                             avatar.AttackPre(AttackType.Punch);
                             break;
@@ -205,7 +205,7 @@ public class AiController : MonoBehaviour
 
                     if (avatar.isHoldingWeapon)
                     {
-                        if (avatar.useWeapon == WeaponType.Axe)
+                        if (avatar.useWeapon == WeaponType.Hammer)
                         {
                             avatar.AttackPre(AttackType.Punch);
                             break;
@@ -238,7 +238,7 @@ public class AiController : MonoBehaviour
                 }
                 break;
             case State.Jump:
-                // A held opponent in the air becomes a drop crash; at kick range a jump attack is
+                // A held opponent in the air becomes a drop crash; at Medium range a jump attack is
                 // tried, otherwise the avatar flips toward the target, as a knee when catchable.
                 if (avatar.isCatchingOppo)
                 {
@@ -246,7 +246,7 @@ public class AiController : MonoBehaviour
                     break;
                 }
 
-                if (targetCloseLevel == CloseLevel.Kick)
+                if (targetCloseLevel == CloseLevel.Medium)
                 {
                     if (avatar.JumpAttack(isTargetCatchable))
                     {
@@ -397,12 +397,12 @@ public class AiController : MonoBehaviour
     }
 
     /// <summary>
-    /// True only when the target is at Kick or Punch range and in an offensive state, rolling move
+    /// True only when the target is at Medium or Punch range and in an offensive state, rolling move
     /// and throw included; it reads targetCloseLevel, so Consider must set that first.
     /// </summary>
     private bool IsTakingTargetThreat()
     {
-        if (targetCloseLevel == CloseLevel.Kick || targetCloseLevel == CloseLevel.Punch)
+        if (targetCloseLevel == CloseLevel.Medium || targetCloseLevel == CloseLevel.Punch)
         {
             if (target.state == State.AttackPre
                 || target.state == State.Attack

@@ -159,14 +159,14 @@ public class InputController : MonoBehaviour
 				break;
 			}
 			// Skill 0 is checked only on a frame where forward is newly pressed, and turning is
-			// allowed only while comboLevel is at most L.
+			// allowed only while comboLevel is at most Second.
 			if (input.HasForwardKey(KeyState.OnPress))
 			{
 				if (DetectSkillInput(0, input))
 				{
 					break;
 				}
-				if (avatar.comboLevel <= ComboLevel.L)
+				if (avatar.comboLevel <= ComboLevel.Second)
 				{
 					avatar.Face(input.HasL());
 				}
@@ -192,15 +192,15 @@ public class InputController : MonoBehaviour
 				avatar.RollingAttack();
 				break;
 			}
-			if (input.HasX() && avatar.comboLevel <= ComboLevel.L)
+			if (input.HasX() && avatar.comboLevel <= ComboLevel.Second)
 			{
 				avatar.Face(input.HasL());
 			}
 			if (input.HasA())
 			{
-				// Below combo level L, A keeps attacking; at L or above, it winds up the combo
+				// Below combo level Second, A keeps attacking; at Second or above, it winds up the combo
 				// attack.
-				if (avatar.comboLevel < ComboLevel.L)
+				if (avatar.comboLevel < ComboLevel.Second)
 				{
 					avatar.Attack();
 				}
@@ -223,7 +223,7 @@ public class InputController : MonoBehaviour
 				avatar.ThrowOpponent(input.isFaceRight);
 				break;
 			}
-			if (input.HasX() && avatar.comboLevel <= ComboLevel.L)
+			if (input.HasX() && avatar.comboLevel <= ComboLevel.Second)
 			{
 				avatar.Face(input.HasL());
 			}
