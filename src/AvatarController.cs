@@ -314,7 +314,7 @@ public class AvatarController : Unit
         }
         else
         {
-            if (state != State.Rest && state != State.Walk)
+            if (state != State.Rest && state != State.Idle && state != State.Walk)
             {
                 return;
             }
@@ -853,7 +853,19 @@ public class AvatarController : Unit
     // 天降
     public void DropCrash()
     {
+        if (opponent == null)
+        {
+            return;
+        }
 
+        Cancel(State.Jump);
+        Cancel(State.Catch);
+
+        isCatchingOppo = false;
+        opponent.OnHit(GetAttack(AttackType.Crash));
+        Drop();
+        anim.PlayAnim(CharacterAnimType.CatchCrash);
+        sfx.Play(CharacterSfxType.CatchThrow);
     }
 
     // 投出武器

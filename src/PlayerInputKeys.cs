@@ -48,16 +48,18 @@ public class PlayerInputKeys : MonoBehaviour {
 	{
 		RawInputData data = new RawInputData ();
 		//axis
+		var lastX = lastAxisX;
 		data.xAxis = DetectAxisData ( keys.axisX , ref lastAxisX );
 		if ( data.xAxis != null )
 		{
-			var key = GetAxisKey ( data.xAxis , lastAxisX );
+			var key = GetAxisKey ( data.xAxis , lastX , InputKey.Right , InputKey.Left );
 			data.inputKeys.Add ( key.type , key );
 		}
+		var lastY = lastAxisY;
 		data.yAxis = DetectAxisData ( keys.axisY , ref lastAxisY );
 		if ( data.yAxis != null )
 		{
-			var key = GetAxisKey ( data.yAxis , lastAxisY );
+			var key = GetAxisKey ( data.yAxis , lastY , InputKey.Up , InputKey.Down );
 			data.inputKeys.Add ( key.type , key );
 		}
 		//keys
@@ -133,13 +135,13 @@ public class PlayerInputKeys : MonoBehaviour {
 		}
 		return null;
 	}
-	InputKeyData GetAxisKey ( InputAxisData axisData , float last )
+	InputKeyData GetAxisKey ( InputAxisData axisData , float last , InputKey positive , InputKey negative )
 	{
 		InputKeyData key = new InputKeyData ();
 		if ( axisData.val == 0 )
-			key.type = last > 0 ? InputKey.Up : InputKey.Down;
+			key.type = last > 0 ? positive : negative;
 		else
-			key.type = axisData.val > 0 ? InputKey.Up : InputKey.Down;
+			key.type = axisData.val > 0 ? positive : negative;
 		key.state = axisData.state;
 		return key;
 	}

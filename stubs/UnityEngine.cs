@@ -70,6 +70,7 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(type, true);
             c.go = this;
             components.Add(c);
+            Engine.FillEmpty(c);
             if (activeInHierarchy) Engine.Awake(this);
             return c;
         }
@@ -394,15 +395,34 @@ namespace UnityEngine
             return copy;
         }
 
-        static void CopyFields(object source, object target, Dictionary<Object, Object> map)
+        static IEnumerable<FieldInfo> SerializedFields(Type type)
         {
-            for (var t = source.GetType(); t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
+            for (var t = type; t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
             {
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField)))) continue;
-                    if (CopyValue(f.GetValue(source), map, out var value)) f.SetValue(target, value);
+                    if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField)))) yield return f;
                 }
+            }
+        }
+
+        static void CopyFields(object source, object target, Dictionary<Object, Object> map)
+        {
+            foreach (var f in SerializedFields(source.GetType()))
+            {
+                if (CopyValue(f.GetValue(source), map, out var value)) f.SetValue(target, value);
+            }
+        }
+
+        /// <summary>As the engine's serialiser does, a new component's arrays, lists and serialisable classes are never null.</summary>
+        internal static void FillEmpty(Component c)
+        {
+            foreach (var f in SerializedFields(c.GetType()))
+            {
+                var type = f.FieldType;
+                if (f.GetValue(c) != null || typeof(Object).IsAssignableFrom(type) || type == typeof(string)) continue;
+                if (type.IsArray) f.SetValue(c, Array.CreateInstance(type.GetElementType(), 0));
+                else if (type.IsClass && (type.IsSerializable || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))) f.SetValue(c, Activator.CreateInstance(type, true));
             }
         }
 
