@@ -365,4 +365,113 @@ public class JobTests
         Play.Keys("10");
         Assert.Equal(y + 0.1f, s.floor.GetTextureOffset("_Palette").y, 3);
     }
+
+    [Fact]
+    public void Job22SaveManagerKeepsEverySettingBattleDataAndUnlocks()
+    {
+        Play.Start();
+        var properties = typeof(SaveManager).GetProperties().Where(p => p.PropertyType == typeof(int) || p.PropertyType == typeof(float)).ToList();
+        for (int i = 0; i < properties.Count; i++) properties[i].SetValue(null, System.Convert.ChangeType(i + 10, properties[i].PropertyType));
+        for (int i = 0; i < properties.Count; i++) Assert.Equal(System.Convert.ChangeType(i + 10, properties[i].PropertyType), properties[i].GetValue(null));
+        var battle = SaveManager.BattleData;
+        battle.currentRound = 3;
+        battle.characters[1].hp = 7;
+        SaveManager.BattleData = battle;
+        Assert.Equal(3, SaveManager.BattleData.currentRound);
+        Assert.Equal(7, SaveManager.BattleData.characters[1].hp);
+        SaveManager.Unlock(UnlockType.UnlockedSkin, 4);
+        Assert.True(SaveManager.IsUnlocked(UnlockType.UnlockedSkin, 4));
+        Assert.False(SaveManager.IsUnlocked(UnlockType.UnlockedSkin, 5));
+        Assert.False(SaveManager.IsUnlocked(UnlockType.UnlockedMode, 4));
+        SaveManager.ClearSaveData();
+        Assert.False(SaveManager.IsUnlocked(UnlockType.UnlockedSkin, 4));
+        Assert.Equal(1f, SaveManager.BgmVolume);
+        Assert.Equal(0, SaveManager.Played);
+    }
+
+    [Fact]
+    public void Job23GamepadPresetAndSticksMoveTheFighter()
+    {
+        var s = Play.Start(gamepad: true);
+        var keys = Object.FindObjectsOfType<PlayerInputKeys>().Single().keys;
+        Assert.Equal(KeyCode.Joystick1Button0, keys.a);
+        Assert.Equal("Joy_1_x", keys.axisX);
+        Play.Keys("2 Joystick1Button10\n25\n20 Joy_1_x=1");
+        Assert.Equal(-1f, s.player.transform.position.x, 2);
+        Assert.True(s.player.IsFaceRight());
+        Play.Keys("1\n10 Joy_1_y=1");
+        Assert.Equal(-1.125f, s.player.transform.position.y, 2);
+        Play.Keys("1\n10 Joy_1_x=-1 Joy_1_y=-1");
+        Assert.Equal(-1.5f, s.player.transform.position.x, 2);
+        Assert.Equal(-1.5f, s.player.transform.position.y, 2);
+        Assert.False(s.player.IsFaceRight());
+        Assert.True(Joystick1Config.Left && Joystick1Config.Down && !Joystick1Config.Up);
+        Assert.Equal(-45f, Joystick1Config.StickLAngle, 1);
+        Assert.False(Joystick2Config.Left);
+    }
+
+    [Fact]
+    public void Job24OnScreenButtonsTintHoldAndReleaseForOneFrame()
+    {
+        Engine.Reset();
+        var manager = new GameObject("Buttons").AddComponent<InputManager>();
+        var button = new GameObject("A").AddComponent<UnityEngine.UI.Image>();
+        manager.virtualBtns = new[] { button };
+        manager.btns = new GameObject("Set");
+        manager.OnEnter(button);
+        Assert.True(manager.OnHold(0));
+        Assert.Equal(1f, button.color.b);
+        Assert.Equal(0f, button.color.r);
+        manager.OnExit(button);
+        Assert.False(manager.OnHold(0));
+        Assert.True(manager.OnRelease(0));
+        Assert.Equal(1f, button.color.r);
+        Engine.Step();
+        Assert.False(manager.OnRelease(0));
+        manager.ToggleBtns(false);
+        Assert.False(manager.btns.activeSelf);
+    }
+
+    [Fact]
+    public void Job25TweenSamplesMoveTheirCubes()
+    {
+        Program.Start("basics", false);
+        var s = Scene.Current;
+        Play.Keys("51");
+        Assert.Equal(-3f, s.cubeA.position.x, 3);
+        Assert.Equal(2f, s.cubeB.position.y, 3);
+        Play.Keys("50");
+        Assert.Equal(-1f, s.cubeA.position.x, 3);
+        Assert.Equal(0f, s.cubeB.position.y, 3);
+
+        Program.Start("sequences", false);
+        s = Scene.Current;
+        Play.Keys("101");
+        Assert.Equal(3f, s.cubeA.position.x, 3);
+        Assert.Equal(2f, s.cubeA.position.y, 3);
+        Assert.Equal(135f, s.cubeA.eulerAngles.y, 3);
+        Assert.Equal(0.2f, s.cubeA.localScale.y, 3);
+        Play.Keys("300");
+        Assert.Equal(-1f, s.cubeA.position.x, 3);
+        Assert.Equal(1f, s.cubeA.localScale.y, 3);
+    }
+
+    [Fact]
+    public void Job26RoadGizmoDrawsInRed()
+    {
+        Engine.Reset();
+        Engine.Send(new GameObject("Road").AddComponent<Road>(), "OnDrawGizmosSelected", null);
+        Assert.Equal(1f, Gizmos.color.r);
+        Assert.Equal(0f, Gizmos.color.g);
+    }
+
+    [Fact]
+    public void Job27GetCharacterFollowsTheListOrder()
+    {
+        var s = Play.Start();
+        Play.Keys(Play.Stage);
+        Assert.Same(s.player, CharacterManager.inst.GetCharacter(CharacterType.Iron));
+        Assert.Same(s.enemyPrefab, CharacterManager.inst.GetCharacter(CharacterType.Gale));
+        Assert.Null(CharacterManager.inst.GetCharacter(CharacterType.Serge));
+    }
 }
