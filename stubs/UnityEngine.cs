@@ -225,7 +225,7 @@ namespace UnityEngine
                     if (Send(b, "Start", null) is IEnumerator routine) b.StartCoroutine(routine);
                 }
             }
-            Physics2D.Step();
+            if (Time.timeScale > 0) Physics2D.Step();
             foreach (var b in Behaviours()) if (b.enabled && b.started && Alive(b)) Send(b, "Update", null);
             foreach (var b in Behaviours())
             {

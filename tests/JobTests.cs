@@ -296,9 +296,11 @@ public class JobTests
         Assert.Equal("PL X1", s.life.text);
         Assert.Equal(40, s.player.hp);
         Assert.False(s.player.cld.enabled);
+        Assert.NotEqual(0f, s.player.GetComponent<SpriteRenderer>().material.GetFloat("_FlashAmount"));
         Assert.Equal(State.Blow, enemy.state);
         Play.Keys("150");
         Assert.True(s.player.cld.enabled);
+        Assert.Equal(0f, s.player.GetComponent<SpriteRenderer>().material.GetFloat("_FlashAmount"));
 
         s.playerData.life = 0;
         s.player.hp = 2;
