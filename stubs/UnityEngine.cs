@@ -35,7 +35,6 @@ namespace UnityEngine
         public static implicit operator bool(Object o) { return !IsNull(o); }
         public override bool Equals(object other) { return other is Object o ? this == o : other == null && IsNull(this); }
         public override int GetHashCode() { return instanceId; }
-        public override string ToString() { return name; }
 
         public static void Destroy(Object obj, float t = 0f) { Engine.Destroy(obj, t); }
         public static T Instantiate<T>(T original) where T : Object { return Engine.Clone(original, null); }
@@ -121,8 +120,6 @@ namespace UnityEngine
                 position = world;
             }
         }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
         public void Translate(Vector3 translation) { position += translation; }
     }
 
@@ -487,7 +484,6 @@ namespace UnityEngine
         public static int frameCount;
         internal static double elapsed;
         public static float deltaTime { get { return fixedDeltaTime * timeScale; } }
-        public static float time { get { return (float)elapsed; } }
     }
 
     public static class Application
@@ -625,7 +621,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
 
         public static Camera main { get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled); } }
