@@ -145,12 +145,12 @@ namespace DG.Tweening
 
         public static Tweener To(Func<float> getter, Action<float> setter, float endValue, float duration)
         {
-            return Make(getter, setter, endValue, duration, null, (a, b) => a + b, (a, b, t) => a + (b - a) * t);
+            return Make(getter, setter, endValue, duration, (a, b) => a + b, (a, b, t) => a + (b - a) * t);
         }
 
         public static Tweener To(Func<Vector3> getter, Action<Vector3> setter, Vector3 endValue, float duration)
         {
-            return Make(getter, setter, endValue, duration, null, (a, b) => a + b, (a, b, t) => a + (b - a) * t);
+            return Make(getter, setter, endValue, duration, (a, b) => a + b, (a, b, t) => a + (b - a) * t);
         }
 
         /// <summary>Ends every tween whose id equals the one given, without its OnComplete.</summary>
@@ -162,10 +162,9 @@ namespace DG.Tweening
             return found.Count;
         }
 
-        internal static Tweener Make<T>(Func<T> getter, Action<T> setter, T endValue, float duration, UnityEngine.Object target,
-            Func<T, T, T> add, Func<T, T, float, T> lerp)
+        static Tweener Make<T>(Func<T> getter, Action<T> setter, T endValue, float duration, Func<T, T, T> add, Func<T, T, float, T> lerp)
         {
-            var tween = new Tweener { duration = duration, target = target };
+            var tween = new Tweener { duration = duration };
             T from = default(T), to = endValue;
             tween.startup = () =>
             {
@@ -225,14 +224,20 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
+        static Tweener Move(UnityEngine.Object target, Tweener tween)
+        {
+            tween.target = target;
+            return tween;
+        }
+
         static Tweener Move(UnityEngine.Object target, Func<float> get, Action<float> set, float end, float duration)
         {
-            return DOTween.Make(get, set, end, duration, target, (a, b) => a + b, (a, b, f) => a + (b - a) * f);
+            return Move(target, DOTween.To(get, set, end, duration));
         }
 
         static Tweener Move(UnityEngine.Object target, Func<Vector3> get, Action<Vector3> set, Vector3 end, float duration)
         {
-            return DOTween.Make(get, set, end, duration, target, (a, b) => a + b, (a, b, f) => a + (b - a) * f);
+            return Move(target, DOTween.To(get, set, end, duration));
         }
 
         public static Tweener DOMove(this Transform t, Vector3 endValue, float duration, bool snapping = false)
