@@ -17,7 +17,7 @@ public class Bgm : MonoBehaviour {
 		aus.volume = SaveManager.BgmVolume;
 		aus.clip = clips [ (int)type ];
 		aus.Play ();
-		StartCoroutine ( WaitComplete ( onComplete ) );
+		StartCoroutine ( "WaitComplete" , onComplete );
 	}
 	public void Play ( BgmType start , BgmType loop )
 	{

@@ -1,7 +1,8 @@
 /*
  * A small working replacement for the DOTween tween library, written from its callers in this
  * project. Tweens really run: a hidden MonoBehaviour that the library makes for itself moves each
- * one every frame by the scaled frame time, through its ease and loops, and calls its callbacks.
+ * one every frame by the scaled frame time, through its ease and loops, and calls its callbacks;
+ * at time scale 0 none is stepped, OnUpdate included.
  * A tween takes its start value on its first step and ends after its duration: n times
  * Time.fixedDeltaTime ends in exactly n frames.
  */
@@ -17,9 +18,9 @@ namespace DG.Tweening
 
     public enum LoopType { Restart, Yoyo }
 
-    public enum UpdateType { Normal, Late, Fixed }
+    public enum UpdateType { Fixed }
 
-    public enum LogBehaviour { Default, Verbose, ErrorsOnly }
+    public enum LogBehaviour { ErrorsOnly }
 
     public delegate void TweenCallback();
 
@@ -32,7 +33,6 @@ namespace DG.Tweening
         internal LoopType loopType;
         internal Ease ease = Ease.OutQuad;
         internal bool isRelative;
-        internal UpdateType updateType;
         internal TweenCallback onUpdate;
         internal TweenCallback onComplete;
         internal bool killed;
@@ -184,6 +184,7 @@ namespace DG.Tweening
 
         internal static void Update()
         {
+            if (Time.deltaTime <= 0) return;
             foreach (var t in tweens.ToArray())
             {
                 if (t.killed || t.createdFrame == Time.frameCount) continue;
@@ -216,7 +217,7 @@ namespace DG.Tweening
         public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
         public static T SetRelative<T>(this T t) where T : Tween { t.isRelative = true; return t; }
         public static T SetLoops<T>(this T t, int loops, LoopType loopType = LoopType.Restart) where T : Tween { t.loops = loops; t.loopType = loopType; return t; }
-        public static T SetUpdate<T>(this T t, UpdateType updateType) where T : Tween { t.updateType = updateType; return t; }
+        public static T SetUpdate<T>(this T t, UpdateType updateType) where T : Tween { return t; }
         public static T SetId<T>(this T t, object id) where T : Tween { t.id = id; return t; }
         public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { t.onUpdate = action; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }

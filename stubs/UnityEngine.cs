@@ -134,9 +134,18 @@ namespace UnityEngine
         internal bool started;
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 
-        public Coroutine StartCoroutine(IEnumerator routine)
+        public Coroutine StartCoroutine(IEnumerator routine) { return StartCoroutine(routine, null); }
+
+        /// <summary>Only a coroutine started by name can be stopped by name.</summary>
+        public Coroutine StartCoroutine(string methodName, object value)
         {
-            var c = new Coroutine(routine);
+            var method = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            return StartCoroutine((IEnumerator)method.Invoke(this, method.GetParameters().Length == 0 ? null : new[] { value }), methodName);
+        }
+
+        Coroutine StartCoroutine(IEnumerator routine, string methodName)
+        {
+            var c = new Coroutine(routine, methodName);
             coroutines.Add(c);
             c.Step();
             return c;
@@ -159,11 +168,10 @@ namespace UnityEngine
         internal int frame;
         internal bool done;
 
-        internal Coroutine(IEnumerator routine)
+        internal Coroutine(IEnumerator routine, string name)
         {
             this.routine = routine;
-            var typeName = routine.GetType().Name;
-            name = typeName.StartsWith("<") ? typeName.Substring(1, typeName.IndexOf('>') - 1) : typeName;
+            this.name = name;
         }
 
         internal void Step()
@@ -463,9 +471,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class RangeAttribute : Attribute
     {
-        public readonly float min;
-        public readonly float max;
-        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+        public RangeAttribute(float min, float max) { }
     }
 
     /// <summary>Names a method that the editor's context menu calls on the field's component.</summary>
@@ -499,7 +505,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message) { System.Console.WriteLine(message); }
         public static void LogError(object message) { System.Console.WriteLine("Error: " + message); }
     }
 
@@ -548,7 +553,6 @@ namespace UnityEngine
         public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
         public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
         public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-        public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y); }
     }
 
     public struct Vector3
@@ -557,7 +561,6 @@ namespace UnityEngine
         public float y;
         public float z;
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
         public static Vector3 one { get { return new Vector3(1, 1, 1); } }
         public static Vector3 up { get { return new Vector3(0, 1, 0); } }
         public static Vector3 down { get { return new Vector3(0, -1, 0); } }
@@ -615,8 +618,6 @@ namespace UnityEngine
     public class SpriteRenderer : Renderer
     {
         public bool flipX;
-        public Sprite sprite;
-        public Color color = Color.white;
     }
 
     public class Camera : Behaviour

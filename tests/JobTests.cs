@@ -211,17 +211,22 @@ public class JobTests
     public void Job13StartPausesAndResumes()
     {
         var s = Play.Start();
-        Play.Keys(Play.Stage + "1 B\n1");
+        Play.Keys(Play.Stage + "1 K\n8\n1 B\n1");
         Assert.True(GameController.inst.isPaused);
         Assert.Equal(0f, Time.timeScale);
         Assert.False(Bgm.inst.aus.isPlaying);
         Assert.True(Sfx.inst.aus.isPlaying);
+        float y = s.player.transform.position.y;
         Play.Keys("20 D");
         Assert.Equal(-2f, s.player.transform.position.x);
-        Play.Keys("1 B\n1");
+        Assert.Equal(y, s.player.transform.position.y);
+        Play.Keys("1 B\n1 D");
         Assert.False(GameController.inst.isPaused);
         Assert.Equal(1f, Time.timeScale);
         Assert.True(Bgm.inst.aus.isPlaying);
+        // The flip lands where "1 K, 9 frames, 1 D" lands with no pause: the jump's timer stood still.
+        Play.Keys("60");
+        Assert.Equal(-0.95f, s.player.transform.position.x, 2);
     }
 
     [Fact]

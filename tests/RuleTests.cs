@@ -181,6 +181,8 @@ public class RuleTests
         CharacterManager.inst.RemoveMember(s.player);
         Play.Keys("30");
         Assert.Equal(PanelType.GameOver, UiController.inst.current);
+        Play.Keys("100");
+        Assert.Equal("Continue", Bgm.inst.aus.clip.name);
     }
 
     [Fact]
