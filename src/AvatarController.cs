@@ -450,7 +450,7 @@ public class AvatarController : Unit
         {
             power = Mathf.Clamp(power, -1, -0.5f);
         }
-        float landPos = transform.position.x + jumpWidth * power * ((dir1 != Direction.None && power == 1) ? 0.5f : 1);
+        float landPos = transform.position.x + jumpWidth * power * ((dir1 != Direction.None && Mathf.Abs(power) == 1) ? 0.5f : 1);
         transform.DOMoveX(landPos, Time.fixedDeltaTime * (jumpTime * abs + dropTime)).SetEase(Ease.Linear).SetUpdate(UpdateType.Fixed)
             .OnUpdate(() => 
             {
@@ -1831,6 +1831,7 @@ public class AvatarController : Unit
     // 升级
     public void OnLevelUp()
     {
+        level = player.level;
         maxHp = player.GetLevel().maxHp;
         hp = maxHp;
         Hud.inst.RefreshPanel(player.console);

@@ -97,6 +97,10 @@ public class JobTests
         Assert.Equal(State.Jump_Flip, s.player.state);
         Play.Keys("40");
         Assert.Equal(0f, s.player.transform.position.x, 1);
+        Play.Keys("1 K W D\n60");
+        Assert.Equal(1f, s.player.transform.position.x, 1);
+        Play.Keys("1 K W A\n60");
+        Assert.Equal(0f, s.player.transform.position.x, 1);
     }
 
     [Fact]
@@ -277,6 +281,7 @@ public class JobTests
         Play.Keys("6\n1 J\n80");
         Assert.Equal(State.Dead, enemy.state);
         Assert.Equal(1, s.playerData.level);
+        Assert.Equal(1, s.player.level);
         Assert.Equal(50, s.player.maxHp);
         Assert.Equal(2, s.levelIcons.Count(i => i.sprite == s.levelOn));
         Assert.Equal("EXP 000/020", s.exp.text);
