@@ -238,14 +238,15 @@ public class JobTests
     {
         var s = Play.Start(quiet: false);
         s.barrelGenerator.count = 0;
+        s.enemyPrefab.level = 9;
         var palettes = (Material[])typeof(EnemyGenerator).GetField("palettes").GetValue(s.enemyGenerator);
-        Play.Keys(Play.Stage + "100");
+        Play.Keys(Play.Stage + "85");
         var first = Object.FindObjectsOfType<AvatarController>().Single(a => a.gang == Gang.MadGear);
         Assert.InRange(first.maxHp, 20, 30);
         Assert.InRange(first.level, 0, 5);
         Assert.Contains(first.GetComponent<SpriteRenderer>().material, palettes);
         Assert.Equal(4.5f, System.Math.Abs(first.transform.position.x), 1);
-        Play.Keys("180");
+        Play.Keys("195");
         Assert.DoesNotContain("E2", Play.output);
         Play.Keys("20\n400");
         Assert.Contains("E3 MadGear", Play.output);
@@ -258,11 +259,13 @@ public class JobTests
     {
         var s = Play.Start();
         Play.Keys(Play.Stage);
-        var enemy = Play.Enemy(2f, -2f, true);
-        Play.Keys("600");
+        var enemy = Play.Enemy(-3f, -2f, true);
+        Play.Keys("100");
         Assert.Same(s.player, enemy.GetComponent<AiController>().target);
         Assert.Contains("E1 MadGear: Walk", Play.output);
         Assert.Contains("E1 MadGear: Attack", Play.output);
+        Assert.Contains("E1 MadGear: ComboRecover", Play.output);
+        Assert.Contains("E1 MadGear: FinalAttack", Play.output);
         Assert.True(s.player.hp < 40);
     }
 
@@ -363,9 +366,11 @@ public class JobTests
         var enemy = Play.Enemy(2f, -1.5f);
         Play.Keys("1");
         enemy.Face(true);
-        enemy.GetComponent<AiController>().UseSkill(0);
+        enemy.isHoldingWeapon = true;
+        enemy.ThrowWeapon();
         Play.Keys("1 J\n1 S D\n1\n1 D\n60");
-        Assert.Contains(Object.FindObjectsOfType<Item>(), i => i.weapon == WeaponType.Shuriken);
+        Assert.Single(Object.FindObjectsOfType<Item>(), i => i.weapon == WeaponType.Shuriken);
+        Assert.Single(Object.FindObjectsOfType<Item>(), i => i.weapon == WeaponType.Dagger);
     }
 
     [Fact]
