@@ -13,7 +13,7 @@ public class JobTests
         Assert.Equal((int)GameVersion.Formal, SaveManager.GameVersion);
         Assert.Equal((int)Console.PC, SaveManager.GameConsole);
         Assert.Equal((int)Language.English, SaveManager.GameLanguage);
-        Assert.Equal(1, SaveManager.BattleData.currentRound);
+        Assert.Equal(500, SaveManager.BattleData.characters[1].hp);
         Assert.Equal(1, SaveManager.Played);
         Assert.Equal(50, Application.targetFrameRate);
         Assert.Equal(0.8f, SaveManager.BgmVolume);

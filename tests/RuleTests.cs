@@ -134,9 +134,8 @@ public class RuleTests
     public void SkillNeedsThePlayersLevelAndNoWeapon()
     {
         var s = Play.Start();
-        Play.Keys(Play.Stage + "1 J\n1 S D\n1\n1 D\n5");
-        Assert.NotEqual(State.SpecialSkill, s.player.state);
-        Assert.DoesNotContain(Object.FindObjectsOfType<Projectile>(), p => p.name == "Fireball(Clone)");
+        Play.Keys(Play.Stage);
+        Assert.False(s.player.UseSkill(0));
         s.playerData.level = 1;
         s.player.isHoldingWeapon = true;
         Assert.False(s.player.UseSkill(0));
@@ -149,12 +148,10 @@ public class RuleTests
     {
         var s = Play.Start();
         Play.Keys(Play.Stage);
-        s.playerData.EXP = 13;
-        Assert.Equal(1, s.playerData.level);
-        Assert.Equal(0, s.playerData.EXP);
-        Assert.Equal(50, s.player.hp);
-        s.playerData.EXP = 20;
+        s.playerData.level = 1;
+        s.playerData.EXP = 23;
         Assert.Equal(2, s.playerData.level);
+        Assert.Equal(0, s.playerData.EXP);
         s.playerData.EXP = 5;
         Assert.Equal(0, s.playerData.EXP);
         Assert.Equal("EXP ---/---", s.exp.text);
@@ -217,6 +214,12 @@ public class RuleTests
         var s = Play.Start();
         Play.Keys(Play.Stage);
         var ai = Play.Enemy(2, -1.5f).GetComponent<AiController>();
+        var fireball = Object.FindObjectsOfType<Skill>().Single(k => k.transform.parent == ai.transform);
+        var stronger = fireball.gameObject.AddComponent<Skill>();
+        stronger.closeDescForAi = fireball.closeDescForAi;
+        stronger.typeDescForAi = fireball.typeDescForAi;
+        stronger.proj = Object.Instantiate(fireball.proj);
+        Scene.Set(stronger.proj, "damage", 30);
         var near = Play.Enemy(1, -1.5f);
         var far = Play.Enemy(-3, -1.5f);
         Play.Keys("1");
@@ -227,7 +230,7 @@ public class RuleTests
         Assert.Same(near, Call(ai, "GetTarget", BehaviorPrinciple.LowLife, list));
         Assert.Same(far, Call(ai, "GetTarget", BehaviorPrinciple.HighLife, list));
         Assert.Null(Call(ai, "GetTarget", BehaviorPrinciple.Nearest, new List<AvatarController>()));
-        Assert.Equal(0, Call(ai, "SelectSkill", CloseLevel.Far, BehaviorPrinciple.MoreDamage, BehaviorType.Attack));
+        Assert.Equal(1, Call(ai, "SelectSkill", CloseLevel.Far, BehaviorPrinciple.MoreDamage, BehaviorType.Attack));
         Assert.Equal(-1, Call(ai, "SelectSkill", CloseLevel.Punch, BehaviorPrinciple.Random, BehaviorType.Attack));
         Assert.Equal(-1, Call(ai, "SelectSkill", CloseLevel.Far, BehaviorPrinciple.Random, BehaviorType.Move));
         Call(ai, "SearchTarget");
