@@ -115,11 +115,11 @@ public class AiController : MonoBehaviour
         switch (avatar.state)
         {
             case State.Idle:
-                // While holding an opponent: throw if any enemy is near, also throw after a
+                // While holding an opponent: throw if any other enemy is near, also throw after a
                 // second-level combo above aiLevel 2, otherwise keep hitting the held one.
                 if (avatar.isCatchingOppo)
                 {
-                    if(closeTargets.Count > 0)
+                    if(closeTargetsWithoutTarget.Count > 0)
                     {
                         avatar.ThrowOpponent(!IsAtLeft(GetTarget(BehaviorPrinciple.Nearest, closeTargetsWithoutTarget)));
                     }
@@ -184,7 +184,7 @@ public class AiController : MonoBehaviour
             case State.Walk:
                 if (avatar.isCatchingOppo)
                 {
-                    if (closeTargets.Count > 0)
+                    if (closeTargetsWithoutTarget.Count > 0)
                     {
                         avatar.ThrowOpponent(!IsAtLeft(GetTarget(BehaviorPrinciple.Nearest, closeTargetsWithoutTarget)));
                     }
@@ -367,7 +367,7 @@ public class AiController : MonoBehaviour
                 }
                 // Same throw rules as holding an opponent in Idle, but checked after the
                 // rolling-attack escape.
-                if (closeTargets.Count > 0)
+                if (closeTargetsWithoutTarget.Count > 0)
                 {
                     avatar.ThrowOpponent(!IsAtLeft(GetTarget(BehaviorPrinciple.Nearest, closeTargetsWithoutTarget)));
                     break;
@@ -690,7 +690,10 @@ public class AiController : MonoBehaviour
         {
             dir = Walk(pos);
             // The avatar keeps facing the target while moving, even when walking away.
-            avatar.Face(target.transform.position);
+            if (target != null)
+            {
+                avatar.Face(target.transform.position);
+            }
             yield return new WaitForSeconds(Time.fixedDeltaTime);
 
             if (avatar.state != State.Walk)
@@ -802,7 +805,7 @@ public class AiController : MonoBehaviour
             return -1;
         }
 
-        int skillId = 0;
+        int skillId = inBehaviorSkills[0];
         if (principle == BehaviorPrinciple.MoreDamage
             || principle == BehaviorPrinciple.LessDamage)
         {

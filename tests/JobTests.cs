@@ -267,6 +267,15 @@ public class JobTests
         Assert.Contains("E1 MadGear: ComboRecover", Play.output);
         Assert.Contains("E1 MadGear: FinalAttack", Play.output);
         Assert.True(s.player.hp < 40);
+
+        s = Play.Start();
+        Play.Keys(Play.Stage);
+        enemy = Play.Enemy(-1.4f, -1.5f, true);
+        Play.Keys("1");
+        enemy.Grab(s.player);
+        Play.Keys("20");
+        Assert.Contains("E1 MadGear: Catch_Attack", Play.output);
+        Assert.DoesNotContain("E1 MadGear: Throw", Play.output);
     }
 
     [Fact]
