@@ -1843,6 +1843,7 @@ public class AvatarController : Unit
     {
         hp = maxHp;
         Hud.inst.RefreshPanel(player.console);
+        ToggleInvincible(false);
         Flash();
         transform.position = new Vector3(transform.position.x, 4, transform.position.z);
         state = State.Jump;

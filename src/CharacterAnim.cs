@@ -1,7 +1,7 @@
 /*
  * Plays character animations by state name and keeps the controller's clips in a lookup keyed by
  * name. Start fills the lookup, so GetAnimClip returns null before it runs, and every Play variant
- * ends in PlayAnim, which records currentAnim.
+ * goes through PlayAnim, which records currentAnim.
  */
 using System;
 using System.Collections.Generic;
@@ -43,8 +43,8 @@ public class CharacterAnim : MonoBehaviour
 
 	public void PlayAnimInSpeed(CharacterAnimType type, float animSpeed)
 	{
-		ani.speed = animSpeed;
 		PlayAnim(type);
+		ani.speed = animSpeed;
 	}
 
 	public void PlayAnimInTime(CharacterAnimType type, float playTime = 0f)

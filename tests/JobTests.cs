@@ -313,7 +313,9 @@ public class JobTests
         enemy.AttackPre(AttackType.Punch);
         Play.Keys("70");
         Assert.Equal(State.Dead, s.player.state);
-        Play.Keys("170");
+        Play.Keys("40");
+        Assert.Equal(0.5f, s.player.GetComponent<Animator>().speed);
+        Play.Keys("130");
         Assert.Equal(1, s.playerData.life);
         Assert.Equal("PL X1", s.life.text);
         Assert.Equal(40, s.player.hp);
@@ -323,6 +325,14 @@ public class JobTests
         Play.Keys("150");
         Assert.True(s.player.cld.enabled);
         Assert.Equal(0f, s.player.GetComponent<SpriteRenderer>().material.GetFloat("_FlashAmount"));
+
+        Scene.Set(s.player, "fx", null);
+        s.player.hp = 2;
+        enemy.transform.position = s.player.transform.position + new Vector3(0.6f, 0, 0);
+        enemy.AttackPre(AttackType.Punch);
+        Play.Keys("390");
+        Assert.Equal(0, s.playerData.life);
+        Assert.True(s.player.cld.enabled);
 
         s.playerData.life = 0;
         s.player.hp = 2;
