@@ -220,7 +220,7 @@ public class InputController : MonoBehaviour
 			if (input.HasY() && input.HasA())
 			{
 				// Up or Down with A throws toward the side the avatar faces.
-				avatar.ThrowOpponent(input.isFaceRight);
+				avatar.ThrowOpponent(!input.isFaceRight);
 				break;
 			}
 			if (input.HasX() && avatar.comboLevel <= ComboLevel.Second)

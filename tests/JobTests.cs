@@ -113,6 +113,13 @@ public class JobTests
         Assert.Contains("P1 Justice: ComboRecover", Play.output);
         Assert.Contains("P1 Justice: FinalAttack", Play.output);
         Assert.True(enemy.hp < enemy.maxHp);
+
+        s = Play.Start();
+        Play.Keys(Play.Stage);
+        enemy = Play.Enemy(-1.4f, -1.5f);
+        Play.Keys("1 J\n11\n1 J\n11\n1 J\n16\n1 J W\n2");
+        Assert.Equal(State.Throw, s.player.state);
+        Assert.True(s.player.IsFaceRight());
     }
 
     [Fact]
