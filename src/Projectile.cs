@@ -131,18 +131,24 @@ public class Projectile : Unit {
             Vector2 offset = new Vector2(-0.5f, 0.75f);
             int downTime = 22;
             int weaponDropDownTime = 16;
+            float blockedY = transform.position.y;
             blockedVfx.transform.parent = null;
             blockedVfx.transform.position = transform.position;
             blockedVfx.flipX = art.flipX;
             blockedVfx.gameObject.SetActive(true);
             blockedVfx.transform.DOMoveY(transform.position.y + offset.y * 4, downTime * Time.fixedDeltaTime).OnComplete(() => {
-                blockedVfx.transform.DOMoveY(shooter != null ? shooter.transform.position.y : transform.position.y, weaponDropDownTime * Time.fixedDeltaTime).SetEase(Ease.InQuad).OnComplete(() => {
+                blockedVfx.transform.DOMoveY(shooter != null ? shooter.transform.position.y : blockedY, weaponDropDownTime * Time.fixedDeltaTime).SetEase(Ease.InQuad).OnComplete(() => {
                     if (shooter != null && shooter.useWeapon != WeaponType.None) {
                         Item weapon = Instantiate(ItemManager.inst.GetItem(ItemType.Weapon, shooter.useWeapon), blockedVfx.transform.position, Quaternion.identity);
                         weapon.OnDropped();
-                        blockedVfx.gameObject.SetActive(false);
+                    }
+                    blockedVfx.gameObject.SetActive(false);
+                    if (this != null) {
                         blockedVfx.transform.position = transform.position + Vector3.up * 0.5f;
                         blockedVfx.transform.parent = transform;
+                    }
+                    else {
+                        Destroy(blockedVfx.gameObject);
                     }
                 });
             });

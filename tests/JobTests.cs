@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using DG.Tweening;
 using UnityEngine;
 using Xunit;
@@ -394,9 +395,13 @@ public class JobTests
         enemy.Face(true);
         enemy.isHoldingWeapon = true;
         enemy.ThrowWeapon();
-        Play.Keys("1 J\n1 S D\n1\n1 D\n60");
+        Play.Keys("1 J\n1 S D\n1\n1 D\n2");
+        var thrown = Object.FindObjectsOfType<Projectile>().Single(p => p.shooter == enemy && p.transform.parent == null);
+        var blocked = (SpriteRenderer)typeof(Projectile).GetField("blockedVfx", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(thrown);
+        Play.Keys("58");
         Assert.Single(Object.FindObjectsOfType<Item>(), i => i.weapon == WeaponType.Shuriken);
         Assert.Single(Object.FindObjectsOfType<Item>(), i => i.weapon == WeaponType.Dagger);
+        Assert.True(blocked == null);
     }
 
     [Fact]
