@@ -79,7 +79,7 @@ public class Barrier : Unit
         breakVfx.transform.parent = null;
         breakVfx.gameObject.SetActive(true);
         breakVfx.Release(isLeft);
-        Destroy(breakVfx, 3);
+        Destroy(breakVfx.gameObject, 3);
         Destroy(gameObject, 3);
     }
 }

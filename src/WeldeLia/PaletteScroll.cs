@@ -1,5 +1,5 @@
 /*
- * Each frame adds scrollRate times the fixed timestep to the material's _Palette Y offset and
+ * Each frame adds scrollRate times the frame's time to the material's _Palette Y offset and
  * keeps only the fraction, so the palette scrolls vertically.
  */
 using UnityEngine;
@@ -16,7 +16,7 @@ namespace WeldeLia
         void Update()
         {
             //animates the scrolling palette textures on the crystals and floor pad
-            float xScroll = scrollRate * Time.fixedDeltaTime;
+            float xScroll = scrollRate * Time.deltaTime;
 			float yOffset = GetComponent<Renderer>().material.GetTextureOffset(paletteTexture).y;
 			// C# % keeps the sign, so a negative scrollRate gives offsets between -1 and 0; the X
 			// offset is always written as 0.
