@@ -19,16 +19,15 @@ public class CharacterAnim : MonoBehaviour
 
 	private void Start()
 	{
-		AnimationClip[] animationClips = ani.runtimeAnimatorController.animationClips;
-		foreach (AnimationClip animationClip in animationClips)
+		foreach (AnimationClip animationClip in ani.runtimeAnimatorController.animationClips)
 		{
 			// The key drops everything up to the first underscore and is lowercased, so
 			// "Hero_Punch" becomes "punch" and a name without an underscore is kept whole; when
 			// two clips share a key, the first one wins.
-			string text = animationClip.name.Substring(animationClip.name.IndexOf('_') + 1).ToLower();
-			if (!clipDict.ContainsKey(text))
+			string key = animationClip.name.Substring(animationClip.name.IndexOf('_') + 1).ToLower();
+			if (!clipDict.ContainsKey(key))
 			{
-				clipDict.Add(text, animationClip);
+				clipDict.Add(key, animationClip);
 			}
 		}
 	}

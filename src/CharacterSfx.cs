@@ -53,8 +53,7 @@ public class CharacterSfx : MonoBehaviour
 			{
 				yield return new WaitForSeconds(clip.length);
 			}
-			int num = i + 1;
-			i = num;
+			i++;
 		}
 		yield return 0;
 	}

@@ -34,11 +34,11 @@ public class EnemyGenerator : MonoBehaviour
 		}
 		while (count > 0)
 		{
-			AvatarController avatarController = Object.Instantiate(enemies[Random.Range(0, enemies.Count)]);
+			AvatarController avatarController = Instantiate(enemies[Random.Range(0, enemies.Count)]);
 			avatarController.ChangePalette(palettes[Random.Range(0, palettes.Length)]);
 			// Integer Random.Range excludes its upper bound, so the +1 makes maxHp reachable; 20
 			// and 100 give 20 to 100, and HP starts full.
-			avatarController.hp = (avatarController.maxHp = Random.Range(minHp, maxHp + 1));
+			avatarController.hp = avatarController.maxHp = Random.Range(minHp, maxHp + 1);
 			// Levels fall from 0 to 5.
 			avatarController.level = Random.Range(0, 6);
 			avatarController.transform.position = bornPoses[Random.Range(0, bornPoses.Length)].position;

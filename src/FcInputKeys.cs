@@ -107,22 +107,22 @@ public class FcInputKeys
             allKeys = new KeyCode[] { up, down, left, right, a, b, turboA, turboB, select, start };
         }
         // Returns a new list, so callers can change it without touching the cache.
-        var List = new List<KeyCode>();
-        List.AddRange(allKeys);
-        return List;
+        var list = new List<KeyCode>();
+        list.AddRange(allKeys);
+        return list;
     }
 
     public KeyCode GetKey(InputKey key)
     {
         // Rebuilds the cache when it is empty or when its start slot, index 9, is KeyCode.None.
         // Otherwise the earlier values stay, even after a Fill call.
-        if (allKeys.Length == 0 || allKeys[9] == 0)
+        if (allKeys.Length == 0 || allKeys[9] == KeyCode.None)
         {
             allKeys = new KeyCode[] { up, down, left, right, a, b, turboA, turboB, select, start };
         }
         if (key == InputKey.None)
         {
-            return 0;
+            return KeyCode.None;
         }
         // InputKey values start at 1 for the first slot, so a value of 5 reads index 4, the a key.
         return allKeys[(int)key - 1];

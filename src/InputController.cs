@@ -18,10 +18,9 @@ public class InputController : MonoBehaviour
 
 	private void Update()
 	{
-		RawInputData rawInputData = keys.Detect();
 		InputData input = new InputData();
 		input.isFaceRight = avatar.IsFaceRight();
-		input.data = rawInputData;
+		input.data = keys.Detect();
 		if (UiController.inst.current == PanelType.Stage)
 		{
 			// The pause key is checked before isPaused, so it is read even while the game is

@@ -198,11 +198,11 @@ public class InputData
 	/// Left and Right require a new backward or forward press relative to facing, and other keys go
 	/// through HasKey. A frame with no keys always matches.
 	/// </summary>
-	public bool ContainInputFrame(InputFrame input)
+	public bool ContainInputFrame(InputFrame frame)
 	{
-		foreach (InputKeyData input2 in input.inputs)
+		foreach (InputKeyData key in frame.inputs)
 		{
-			switch (input2.type)
+			switch (key.type)
 			{
 			case InputKey.Left:
 				if (!HasBackwardKey(KeyState.OnPress))
@@ -217,7 +217,7 @@ public class InputData
 				}
 				continue;
 			}
-			if (!HasKey(input2.type))
+			if (!HasKey(key.type))
 			{
 				return false;
 			}
