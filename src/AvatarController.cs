@@ -577,7 +577,7 @@ public class AvatarController : Unit
 
         transform.DOScale(1, time * Time.fixedDeltaTime).OnComplete(() =>
         {
-            if ((int)comboLevel <= 2)
+            if (comboLevel <= ComboLevel.Second)
             {
                 Attack();
             }     
@@ -595,13 +595,13 @@ public class AvatarController : Unit
         Cancel(State.AttackRecover);
         state = State.Attack;
         
-        if((int)preComboLevel >= (int)comboLevel)
+        if(preComboLevel >= comboLevel)
         {
             comboLevel = ComboLevel.None;
         }
         preComboLevel = comboLevel;
 
-        if ((int)comboLevel < 2)
+        if (comboLevel < ComboLevel.Second)
         {
             // 在拿着武器时
             int time;
@@ -959,7 +959,7 @@ public class AvatarController : Unit
     // 根据预制体创建拳打飞行体
     private Projectile CreateProjectile(Projectile pj, Vector2 dir)
     {
-        Projectile copy = Instantiate(pj, transform.position + (Vector3)throwWeaponPos, Quaternion.identity) as Projectile;
+        Projectile copy = Instantiate(pj, transform.position + (Vector3)throwWeaponPos, Quaternion.identity);
         copy.dir = dir;
         copy.Face(!IsFaceRight());
         copy.Enable();
@@ -1257,7 +1257,7 @@ public class AvatarController : Unit
                     if (useWeapon != WeaponType.None)
                     {
                         // 生成掉落道具(道具替换)
-                        Item weapon = Instantiate(ItemManager.inst.GetItem(ItemType.Weapon, useWeapon), droppingWeapon.transform.position, Quaternion.identity) as Item;
+                        Item weapon = Instantiate(ItemManager.inst.GetItem(ItemType.Weapon, useWeapon), droppingWeapon.transform.position, Quaternion.identity);
                         if (isBroken)
                         {
                             weapon.OnDropped();

@@ -56,16 +56,16 @@ public class Barrier : Unit
             other.ShowVfx(transform.position);
             // The argument is true when the projectile is to the right of the barrier.
             OnBreak(other.transform.position.x > transform.position.x);
-            var t = 0;
+            var weaponSlot = 0;
             if (other.shooter != null && other.shooter.useWeapon != WeaponType.None)
             {
-                t = 1;
+                weaponSlot = 1;
             }
             // Random.Range with ints excludes its maximum. The result is 0 to 7 normally, and 0 to
             // 8 only when the shooter holds a weapon, whose type is then passed to GetItem.
-            var brokenItem = (ItemType)UnityEngine.Random.Range(0, 8 + t);
+            var brokenItem = (ItemType)UnityEngine.Random.Range(0, (int)ItemType.Weapon + weaponSlot);
             var shooterWeapon = other.shooter != null ? other.shooter.useWeapon : WeaponType.None;
-            var item = Instantiate(ItemManager.inst.GetItem(brokenItem, shooterWeapon), transform.position, Quaternion.identity);
+            Instantiate(ItemManager.inst.GetItem(brokenItem, shooterWeapon), transform.position, Quaternion.identity);
         }
     }
 
