@@ -16,12 +16,12 @@ namespace WeldeLia
         void Update()
         {
             //animates the scrolling palette textures on the crystals and floor pad
-            float xScroll = scrollRate * Time.deltaTime;
+            float yScroll = scrollRate * Time.deltaTime;
 			float yOffset = GetComponent<Renderer>().material.GetTextureOffset(paletteTexture).y;
 			// C# % keeps the sign, so a negative scrollRate gives offsets between -1 and 0; the X
 			// offset is always written as 0.
-			float yInedx = (yOffset + xScroll) % 1;
-			GetComponent<Renderer>().material.SetTextureOffset(paletteTexture, new Vector2(0, yInedx));
+			float yIndex = (yOffset + yScroll) % 1;
+			GetComponent<Renderer>().material.SetTextureOffset(paletteTexture, new Vector2(0, yIndex));
             
         }
 
